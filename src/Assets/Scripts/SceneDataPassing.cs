@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SceneDataPassing : MonoBehaviour {
+
+    public static TextAsset levelToLoad;
+    public static bool showTutorial;
+}
