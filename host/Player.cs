@@ -66,7 +66,7 @@ public static class Player
         return screen.ToString();
     }
 
-    public static string LightName(TraficLight light)
+    static string LightName(TraficLight light)
     {
         return light.tile.position.x + "," + light.tile.position.y + Scenes.Compass(light.direction);
     }

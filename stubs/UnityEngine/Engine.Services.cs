@@ -60,8 +60,7 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto,
-        ForceSoftware
+        Auto
     }
 
     public static class Cursor

@@ -104,7 +104,7 @@ namespace UnityEngine
         internal bool destroyed;
 
         // A component type that is a Transform (RectTransform) becomes the object's transform.
-        public GameObject(string name = "GameObject", params Type[] types)
+        public GameObject(string name, params Type[] types)
         {
             this.name = name;
             var transformType = types.FirstOrDefault(typeof(Transform).IsAssignableFrom) ?? typeof(Transform);
