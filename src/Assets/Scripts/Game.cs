@@ -50,8 +50,8 @@ public class Game : MonoBehaviour
     {
         this.score += score;
 
-        GameObject prefab = Instantiate(scoreEffectPrefab);
-        ScoreEffect scoreEffect = prefab.GetComponent<ScoreEffect>();
+        GameObject scoreEffectPrefabInstance = Instantiate(scoreEffectPrefab);
+        ScoreEffect scoreEffect = scoreEffectPrefabInstance.GetComponent<ScoreEffect>();
         scoreEffect.transform.position = car.transform.position + Vector3.up * 0.2f;
         scoreEffect.Init(score);
     }
@@ -67,9 +67,9 @@ public class Game : MonoBehaviour
 
     void OnCarCollision(Car car, Car secondCar)
     {
-        foreach(Car f in map.cars)
+        foreach(Car mapCar in map.cars)
         {
-            f.stopped = true;
+            mapCar.stopped = true;
         }
 
         GameObject explosionPrefabInstance = Instantiate(explosionPrefab);
