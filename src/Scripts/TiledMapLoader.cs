@@ -82,10 +82,10 @@ public class TiledMapLoader
 	{
 		foreach(TileSet tileSet in tileSets)
 		{
-			foreach(KeyValuePair<int, string> sprites in tileSet.spritesName)
+			foreach(KeyValuePair<int, string> sprite in tileSet.spritesName)
 			{
-				if(gid == tileSet.firstGid + sprites.Key)//if   the gid in xml match this sprite
-					return sprites.Value;
+				if(gid == tileSet.firstGid + sprite.Key)//if   the gid in xml match this sprite
+					return sprite.Value;
 			}
 		}
 		return null;
