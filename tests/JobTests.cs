@@ -10,7 +10,7 @@ using Random = UnityEngine.Random;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The jobs of shared/JOBS.md, through the scenes as host/ builds them, played as host/ plays them.
+// What the player does in the game, through the scenes as host/ builds them, played as host/ plays them.
 public class JobTests
 {
     public JobTests()
@@ -47,7 +47,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_MenuSlidesToTheChosenPanelAndBack()
+    public void MenuSlidesToTheChosenPanelAndBack()
     {
         Player.Start();
         Assert.Same(Object.FindObjectsOfType<CursorDefault>().Single().cursor, Cursor.current);
@@ -62,7 +62,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_LevelButtonShowsItsHighscoreAndOpensItsLevel()
+    public void LevelButtonShowsItsHighscoreAndOpensItsLevel()
     {
         PlayerPrefs.SetInt("Level2", 1234);
         OpenLevelMenu();
@@ -76,7 +76,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_TutorialHoldsTheCarsUntilStart()
+    public void TutorialHoldsTheCarsUntilStart()
     {
         OpenLevelMenu();
         Player.Click("Level1");
@@ -89,7 +89,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_Level2GivesItsTilesDecorationsAndEntrances()
+    public void Level2GivesItsTilesDecorationsAndEntrances()
     {
         var map = LoadGame("Level2", 1, 0).map;
         Player.Wait(Player.frameTime);
@@ -108,7 +108,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_CarsComeOverTimeAndFollowTheirRouteOffTheMap()
+    public void CarsComeOverTimeAndFollowTheirRouteOffTheMap()
     {
         var game = LoadGame("Level1", 8, 2);
         Player.Wait(1);
@@ -127,7 +127,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_ACarStopsAtARedLightAndGoesOnWhenItTurnsGreen()
+    public void ACarStopsAtARedLightAndGoesOnWhenItTurnsGreen()
     {
         var game = LoadGame("Level1", 13, 1);
         Assert.True(Player.Click("1,2W"));
@@ -145,7 +145,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_WaitingCostsPointsAndTheScoreShows()
+    public void WaitingCostsPointsAndTheScoreShows()
     {
         var game = LoadGame("Level1", 13, 1);
         Player.Click("1,2W");
@@ -161,7 +161,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_ALongWaitStillScores100()
+    public void ALongWaitStillScores100()
     {
         var game = LoadGame("Level1", 13, 1);
         Player.Click("1,2W");
@@ -172,7 +172,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_CarsMeetingOnGreenCrashAndTheGameEnds2sLater()
+    public void CarsMeetingOnGreenCrashAndTheGameEnds2sLater()
     {
         var game = LoadGame("Level1", 14, 10);
         Player.Click("1,2N");
@@ -189,7 +189,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_GameOverShowsScoreAndKeepsTheHigherHighscore()
+    public void GameOverShowsScoreAndKeepsTheHigherHighscore()
     {
         PlayerPrefs.SetInt("Level2", 1000);
         var game = LoadGame("Level2", 2, 1);
@@ -202,7 +202,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_ANewHighscoreIsKeptForTheLevelMenu()
+    public void ANewHighscoreIsKeptForTheLevelMenu()
     {
         LoadGame("Level2", 2, 1);
         WaitUntil(() => Player.Screen().Contains("text highscore: 400"));
